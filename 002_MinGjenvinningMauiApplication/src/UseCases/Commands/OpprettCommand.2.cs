@@ -1,0 +1,9 @@
+using MediatR;
+
+namespace MinGjenvinningMaui.Application.UseCases.Commands;
+
+/// <summary>
+/// Carries no data, so any two instances are equal; no response expected.
+/// </summary>
+public record OpprettCommand : IRequest{
+}

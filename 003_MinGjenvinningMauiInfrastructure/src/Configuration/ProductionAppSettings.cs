@@ -1,0 +1,10 @@
+namespace MinGjenvinningMaui.Infrastructure.Configuration
+{
+    /// <summary>
+    /// Points the app at the production web service.
+    /// </summary>
+    internal class ProductionAppSettings : IAppSettings
+    {
+        public string MinGjenvinningUrl => "https://mingjenvinning.example";
+    }
+}

@@ -1,0 +1,10 @@
+namespace MinGjenvinningMaui.Infrastructure.Services.FeatureManagement
+{
+    /// <summary>
+    /// Answers whether a named feature is on for a given app version.
+    /// </summary>
+    internal interface IFeatureManager
+    {
+        Task<bool> IsEnabledAsync(string featureName, string appVersion);
+    }
+}
