@@ -21,7 +21,7 @@ public static class DependencyInjection
         // lifetime.
         var options = new OidcClientOptions
         {
-            Authority = "https://idporten.no",
+            Authority = Environment.GetEnvironmentVariable("IDPORTEN_AUTHORITY") ?? "https://idporten.no",
             ClientId = "YOUR_IDPORTEN_CLIENT_ID",
             Scope = "openid profile",
             RedirectUri = "mingjenvinningapp://app-callback.example/callback",
@@ -39,7 +39,7 @@ public static class DependencyInjection
 /// <summary>
 /// Bridges OidcClient to the platform web authenticator so login runs in the system browser.
 /// </summary>
-class MauiAuthenticationBrowser : IBrowser
+class MauiAuthenticationBrowser : IdentityModel.OidcClient.Browser.IBrowser
 {
     public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
     {

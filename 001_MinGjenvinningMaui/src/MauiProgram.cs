@@ -8,7 +8,6 @@ using MinGjenvinningMaui.ViewModels;
 using MinGjenvinningMaui.ViewModels.Popups;
 using MinGjenvinningMaui.Views;
 using MinGjenvinningMaui.Views.Popups;
-using MinGjenvinningMaui.Platforms.Android;
 
 namespace MinGjenvinningMaui;
 
@@ -22,9 +21,11 @@ public static class MauiProgram
             .UseMauiCommunityToolkit()
             .ConfigureLifecycleEvents(events =>
             {
+#if ANDROID
                 // Initialize Firebase on Android
                 events.AddAndroid(android => android.OnCreate(
                     (activity, bunde) => Firebase.FirebaseApp.InitializeApp(activity)));
+#endif
             })
             .RegisterServices()
             .RegisterViews()

@@ -10,6 +10,7 @@ using MinGjenvinningMaui.Infrastructure.Repositories;
 using MinGjenvinningMaui.Infrastructure.Services.FeatureManagement;
 using Microsoft.Extensions.Caching.Memory;
 using MinGjenvinningMaui.Infrastructure.Services.Notifications;
+using MinGjenvinningMaui.Infrastructure.Services;
 
 namespace MinGjenvinningMaui.Infrastructure
 {
@@ -24,6 +25,7 @@ namespace MinGjenvinningMaui.Infrastructure
             services.AddTransient<IAppSettings, ProductionAppSettings>();
             services.AddSingleton<IDatabaseService, DatabaseService>();
             services.AddSingleton<INotificationRegistrationService, NotificationRegistrationService>();
+            services.AddSingleton<ILogService, CrashlyticsService>();
             services.AddTransient<IRequestProvider, RequestProvider>();
             services.AddHttpClient<RequestProvider>();
             // Transient, yet toggles still come from the shared IMemoryCache singleton, so all

@@ -1,11 +1,9 @@
 using System.Collections.ObjectModel;
 using MediatR;
 using MinGjenvinningMaui.Application.UseCases.Commands;
-using MinGjenvinningMaui.Application.UseCases.Queries;
 using MinGjenvinningMaui.Domain;
 using MinGjenvinningMaui.Domain.Interfaces;
 using MinGjenvinningMaui.Domain.Models;
-using MinGjenvinningMaui.Resources;
 using MinGjenvinningMaui.Views;
 
 namespace MinGjenvinningMaui.ViewModels;

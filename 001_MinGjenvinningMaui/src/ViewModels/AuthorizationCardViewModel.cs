@@ -1,11 +1,9 @@
 using MediatR;
 using MinGjenvinningMaui.Application.UseCases.Commands;
-using MinGjenvinningMaui.Application.UseCases.Queries;
 using MinGjenvinningMaui.Domain;
 using MinGjenvinningMaui.Domain.Interfaces;
 using MinGjenvinningMaui.Domain.Models;
 using MinGjenvinningMaui.Infrastructure.Configuration;
-using MinGjenvinningMaui.Interfaces;
 using MinGjenvinningMaui.Models;
 using MinGjenvinningMaui.Services;
 using QRCoder;

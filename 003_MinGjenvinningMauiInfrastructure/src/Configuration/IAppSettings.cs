@@ -3,7 +3,7 @@ namespace MinGjenvinningMaui.Infrastructure.Configuration
     /// <summary>
     /// Base URL for the web service, without a trailing slash, since paths are appended with one.
     /// </summary>
-    internal interface IAppSettings
+    public interface IAppSettings
     {
         string MinGjenvinningUrl { get; }
     }

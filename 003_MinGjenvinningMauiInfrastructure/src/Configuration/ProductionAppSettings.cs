@@ -5,6 +5,6 @@ namespace MinGjenvinningMaui.Infrastructure.Configuration
     /// </summary>
     internal class ProductionAppSettings : IAppSettings
     {
-        public string MinGjenvinningUrl => "https://mingjenvinning.example";
+        public string MinGjenvinningUrl => Environment.GetEnvironmentVariable("MINGJENVINNING_URL") ?? "https://mingjenvinning.example";
     }
 }

@@ -4,12 +4,7 @@ using MinGjenvinningMaui.Domain.Interfaces;
 
 namespace MinGjenvinningMaui.Application.UseCases.Commands
 {
-    public record LogInCommand(bool UserAgreement) : IRequest<LogInCommandResult>;
-
-    public class LogInCommandResult
-    {
-        public bool UserAgreement { get; set; }
-    }
+    public partial record LogInCommand(bool UserAgreement) : IRequest<LogInCommandResult>;
 
     /// <summary>
     /// Login flow: the user guide must be accepted first, then the ID login token is exchanged with

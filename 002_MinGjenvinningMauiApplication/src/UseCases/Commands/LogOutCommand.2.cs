@@ -5,6 +5,6 @@ namespace MinGjenvinningMaui.Application.UseCases.Commands;
 /// <summary>
 /// Expects no response; having no members, every instance compares equal.
 /// </summary>
-public record LogOutCommand : IRequest
+public partial record LogOutCommand : IRequest
 {
 }

@@ -3,7 +3,7 @@ using MinGjenvinningMaui.Domain.Interfaces;
 
 namespace MinGjenvinningMaui.Application.UseCases.Commands
 {
-    public record LogOutCommand : IRequest;
+    public partial record LogOutCommand : IRequest;
 
     internal class LogOutCommandHandler(IDialogService _dialogService, IDatabaseService _databaseService,
             INavigationService _navigationService, ILogService _logService) : IRequestHandler<LogOutCommand>

@@ -5,5 +5,5 @@ namespace MinGjenvinningMaui.Application.UseCases.Commands;
 /// <summary>
 /// Carries no data, so any two instances are equal; no response expected.
 /// </summary>
-public record OpprettCommand : IRequest{
+public partial record OpprettCommand : IRequest{
 }

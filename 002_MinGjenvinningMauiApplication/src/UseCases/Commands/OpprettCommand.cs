@@ -5,7 +5,7 @@ using System;
 
 namespace MinGjenvinningMaui.Application.UseCases.Commands
 {
-    public record OpprettCommand : IRequest;
+    public partial record OpprettCommand : IRequest;
 
     internal class LogInAndOpprettCommandHandler(IToastService _toastService,
             IBranchFactory<ICloudService> _cloudBranchFactory, IDatabaseService _databaseService,

@@ -1,0 +1,9 @@
+namespace MinGjenvinningMaui.Views;
+
+public partial class CardHistoryPage : ContentPage
+{
+    public CardHistoryPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace MinGjenvinningMaui.Views;
+
+public partial class CardInvalidatedPage : ContentPage
+{
+    public CardInvalidatedPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace MinGjenvinningMaui.Views;
+
+public partial class MunicipalityLacksAgreementPage : ContentPage
+{
+    public MunicipalityLacksAgreementPage()
+    {
+        InitializeComponent();
+    }
+}

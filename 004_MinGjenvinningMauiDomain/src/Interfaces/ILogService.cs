@@ -1,0 +1,6 @@
+namespace MinGjenvinningMaui.Domain.Interfaces;
+
+public interface ILogService
+{
+    void Error(Exception ex);
+}

@@ -1,0 +1,5 @@
+namespace MinGjenvinningMaui.Domain.Interfaces;
+
+public interface INotificationRegistrationService
+{
+}

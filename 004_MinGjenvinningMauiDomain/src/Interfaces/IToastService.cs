@@ -1,0 +1,6 @@
+namespace MinGjenvinningMaui.Domain.Interfaces;
+
+public interface IToastService
+{
+    Task ShowToast(string message);
+}
