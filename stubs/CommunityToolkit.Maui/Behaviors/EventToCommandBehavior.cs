@@ -47,7 +47,8 @@ public class EventToCommandBehavior : Behavior<VisualElement>
 
         _eventInfo = bindable.GetType().GetRuntimeEvent(EventName!)
             ?? throw new ArgumentException($"{bindable.GetType().Name} has no event {EventName}");
-        _handler = Delegate.CreateDelegate(_eventInfo.EventHandlerType!, this, nameof(OnEventRaised));
+        _handler = Delegate.CreateDelegate(_eventInfo.EventHandlerType!, this,
+            GetType().GetMethod(nameof(OnEventRaised), BindingFlags.Instance | BindingFlags.NonPublic)!);
         _eventInfo.AddEventHandler(bindable, _handler);
     }
 
