@@ -1,0 +1,96 @@
+using Microsoft.Extensions.DependencyInjection;
+using MinGjenvinningMaui.Domain;
+using MinGjenvinningMaui.Domain.Interfaces;
+using MinGjenvinningMaui.Domain.Models;
+using MinGjenvinningMaui.Infrastructure;
+using MinGjenvinningMaui.Infrastructure.Integrations.Utils;
+
+namespace MinGjenvinningMaui.Tests;
+
+/// <summary>
+/// The database, the feature toggles and the web service calls, as AddInfrastructureServices wires them.
+/// </summary>
+public class InfrastructureTests
+{
+    [Fact]
+    public void Database_StoresAndReadsBackTokenHolderAndCards()
+    {
+        var app = AppFixture.Fresh();
+        var db = app.Database;
+
+        app.Run(async () =>
+        {
+            await db.SaveTokenAsync(new Token { AccessToken = "a" });
+            await db.SaveTokenAsync(new Token { AccessToken = "b" });
+            await db.SaveKortdisponentAsync(new Kortdisponent { Fornavn = "Kari", Postnummer = 1337 });
+            await db.SaveKortlisteAsync([new Kort { Kortnummer = "1" }, new Kort { Kortnummer = "2", Kortprofilnavn = "Før" }]);
+            await db.UpdateKortAsync(new Kort { Kortnummer = "2", Kortprofilnavn = "Etter" });
+        });
+
+        Assert.Equal("b", app.Run(() => db.GetTokenAsync()).AccessToken);
+        Assert.Equal(1337, app.Run(() => db.GetKortdisponentAsync()).Postnummer);
+        Assert.Equal(2, app.Run(() => db.GetKortlisteAsync()).Count);
+        Assert.Equal("Etter", app.Run(() => db.GetKortAsync("2")).Kortprofilnavn);
+        Assert.Null(app.Run(() => db.GetKortAsync("3")));
+    }
+
+    [Theory]
+    [InlineData("9.0-mock", false, "FullstendigMock")]
+    [InlineData("9.0-off", false, "CloudService")]
+    [InlineData("9.0-expired", false, "CloudService")]
+    [InlineData("8.0", false, "CloudService")]
+    [InlineData("9.0-mock", true, "CloudService")]
+    public void MockEnabledToggle_ChoosesTheCloudBranch(string appVersion, bool unreachable, string branch)
+    {
+        var app = AppFixture.Fresh();
+        var services = new ServiceCollection().AddInfrastructureServices(appVersion).BuildServiceProvider();
+        try
+        {
+            if (unreachable) Environment.SetEnvironmentVariable("MINGJENVINNING_URL", "http://127.0.0.1:1");
+            var cloud = app.Run(() => services.GetRequiredService<IBranchFactory<ICloudService>>().Create());
+            Assert.Equal(branch, cloud.GetType().Name);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("MINGJENVINNING_URL", app.Url);
+        }
+    }
+
+    [Fact]
+    public void CloudService_ExchangesTheIdPortenTokenAndFetchesVerifiesAndValidatesCards()
+    {
+        var app = AppFixture.Fresh();
+        var idPorten = app.Run(() => app.Services.GetRequiredService<IBranchFactory<IIdPortenService>>().Create());
+        var cloud = app.Run(() => app.Services.GetRequiredService<IBranchFactory<ICloudService>>().Create());
+
+        var signIn = idPorten.LogInAsync();
+        app.Phone.Ui.RunUntilIdle();
+        app.Phone.Answer(AppFixture.Blocked);
+        var token = app.Run(() => cloud.Auth(signIn.Result!));
+        var list = app.Run(() => cloud.Opprett(token!.AccessToken));
+
+        Assert.Equal("Berg", list.Kortdisponent.Etternavn);
+        Assert.Equal(2, list.Kortliste!.Count);
+        var blocked = list.Kortliste[1];
+        Assert.Equal(Gyldighet.Ugyldig, app.Run(() => cloud.Verifiser(token!.AccessToken, blocked))!.Gyldighet);
+        Assert.Equal(Gyldighet.Gyldig, app.Run(() => cloud.Valider(list.Kortliste[0], token!.AccessToken, CancellationToken.None)));
+        Assert.Equal(Gyldighet.Ugyldig, app.Run(() => cloud.Valider(blocked, token!.AccessToken, CancellationToken.None)));
+    }
+
+    [Fact]
+    public void CloudService_Verifiser_AnswersACardNotGyldigFromItsCacheAndMapsFailures()
+    {
+        var app = AppFixture.Fresh();
+        var token = app.SignedIn(AppFixture.Several);
+        var cloud = app.Run(() => app.Services.GetRequiredService<IBranchFactory<ICloudService>>().Create());
+        var pending = new Kort { Kortnummer = "4711-0001-2222-33333", Gyldighet = Gyldighet.Pending };
+
+        var verified = app.Run(() => cloud.Verifiser(token.AccessToken, pending));
+
+        // Within the minute, the same card is not sent again, so a dead token is never seen.
+        Assert.Same(verified, app.Run(() => cloud.Verifiser("expired", pending)));
+        var gyldig = new Kort { Kortnummer = pending.Kortnummer, Gyldighet = Gyldighet.Gyldig };
+        Assert.Throws<UnauthorizedAccessException>(() => app.Run(() => cloud.Verifiser("expired", gyldig)));
+        Assert.Throws<RequestProviderException>(() => app.Run(() => cloud.Verifiser(token.AccessToken, new Kort { Kortnummer = "finnes-ikke" })));
+    }
+}
