@@ -7,7 +7,7 @@ port="${PORT:-5080}"
 url="http://127.0.0.1:$port"
 
 for project in stubs/MinGjenvinningService stubs/Phone; do
-  dotnet build "$project" -nologo -v q -clp:ErrorsOnly >&2
+  out=$(dotnet build "$project" -nologo -v q 2>&1) || { echo "$out" >&2; exit 1; }
 done
 
 dotnet run --no-build --project stubs/MinGjenvinningService -- "$PWD/stubs/MinGjenvinningService/data.json" --urls "$url" >&2 &

@@ -90,7 +90,8 @@ public sealed class Phone
 
     public void Back()
     {
-        if (Shell.Current.Navigation.NavigationStack.Count > 1)
+        // A page that turns its back button off can't be left that way.
+        if (Shell.Current.Navigation.NavigationStack.Count > 1 && Shell.GetBackButtonBehavior(CurrentPage)?.IsEnabled != false)
         {
             _ = Shell.Current.GoToAsync("..");
         }
