@@ -40,7 +40,6 @@ public static class Service
     public static WebApplication Create(string dataFile, string[] args)
     {
         var data = JsonSerializer.Deserialize<Data>(File.ReadAllText(dataFile), JsonOptions)!;
-        var accessTokens = new ConcurrentDictionary<string, Person>();
         var codes = new ConcurrentDictionary<string, (string Pid, string? Nonce)>();
 
         var builder = WebApplication.CreateBuilder(args);
@@ -53,7 +52,10 @@ public static class Service
             var header = request.Headers.Authorization.ToString();
             return header.StartsWith("Bearer ") ? find(header["Bearer ".Length..]) : null;
         }
-        Person? ByAccessToken(HttpRequest request) => Bearer(request, t => accessTokens.GetValueOrDefault(t));
+        // An access token names its person after a fresh random part, so a signed-in app stays signed in when
+        // this service restarts.
+        Person? ByAccessToken(HttpRequest request)
+            => Bearer(request, t => t.Split('.') is [{ Length: 32 }, var pid] ? data.Personer.FirstOrDefault(p => p.Personnummer == pid) : null);
 
         app.MapGet("/api/Features", () => data.Features);
 
@@ -61,9 +63,7 @@ public static class Service
         {
             var person = Bearer(request, idToken => data.Personer.FirstOrDefault(p => p.Personnummer == SubjectOf(idToken)));
             if (person == null) return Results.Unauthorized();
-            var accessToken = Guid.NewGuid().ToString("N");
-            accessTokens[accessToken] = person;
-            return Results.Json(accessToken);
+            return Results.Json($"{Guid.NewGuid():N}.{person.Personnummer}");
         });
 
         app.MapGet("/api/Abonnementstjener/Opprett", (HttpRequest request) =>
