@@ -119,7 +119,7 @@ public sealed class Phone
             var choices = sheet.Arguments.Buttons.Append(sheet.Arguments.Cancel).Append(sheet.Arguments.Destruction);
             foreach (var choice in choices.Where(c => c != null))
             {
-                yield return (choice!, () => { _actionSheet = null; sheet.Arguments.SetResult(choice!); sheet.Choice.TrySetResult(choice!); });
+                yield return (choice!, () => { _actionSheet = null; sheet.Choice.SetResult(choice!); });
             }
             yield break;
         }
