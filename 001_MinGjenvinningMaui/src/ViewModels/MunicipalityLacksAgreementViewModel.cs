@@ -7,19 +7,9 @@ public class MunicipalityLacksAgreementViewModel : ViewModelBase
 {
     private readonly IMediator _mediator;
 
-    private string _explanationText;
-    public string ExplanationText
-    {
-        get => _explanationText;
-        set => SetProperty(ref _explanationText, value);
-    }
+    public string ExplanationText => "Kommunen din har ikke avtale om Min Gjenvinning ennå. Du kan ikke bruke appen på din gjenvinningsstasjon.";
 
-    private string _buttonText;
-    public string ButtonText
-    {
-        get => _buttonText;
-        set => SetProperty(ref _buttonText, value);
-    }
+    public string ButtonText => "Logg ut";
 
     private Command? _logoutCommand;
     /// <summary>
@@ -34,8 +24,6 @@ public class MunicipalityLacksAgreementViewModel : ViewModelBase
     public MunicipalityLacksAgreementViewModel(IMediator mediator)
     {
         Title = "Ingen avtale";
-        _explanationText = "Kommunen din har ikke avtale om Min Gjenvinning ennå. Du kan ikke bruke appen på din gjenvinningsstasjon.";
-        _buttonText = "Logg ut";
         _mediator = mediator;
     }
 }
