@@ -1,6 +1,7 @@
 // Stand-in for the phone's platform services, which MAUI leaves unimplemented on plain net10.0: a dispatcher
 // over one UI thread, preferences, app info, the launcher, the display and the sign-in browser.
 using System.Collections.Concurrent;
+using System.Diagnostics.Metrics;
 using System.Reflection;
 using Microsoft.Maui.Dispatching;
 
@@ -12,7 +13,23 @@ namespace Phone;
 public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherProvider
 {
     readonly BlockingCollection<Action> _queue = new();
+    readonly MeterListener _requests = new();
+    int _openRequests;
     public Thread Thread { get; private set; } = Thread.CurrentThread;
+
+    /// <summary>
+    /// Counts the web requests that are waiting for their answer: they are work in progress, but not queued.
+    /// </summary>
+    public UiThread()
+    {
+        _requests.InstrumentPublished = (instrument, listener) =>
+        {
+            if (instrument is { Meter.Name: "System.Net.Http", Name: "http.client.active_requests" })
+                listener.EnableMeasurementEvents(instrument);
+        };
+        _requests.SetMeasurementEventCallback<long>((_, change, _, _) => Interlocked.Add(ref _openRequests, (int)change));
+        _requests.Start();
+    }
 
     public override void Post(SendOrPostCallback d, object? state) => _queue.Add(() => d(state));
     public override void Send(SendOrPostCallback d, object? state) => d(state);
@@ -23,14 +40,23 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
     public IDispatcher? GetForCurrentThread() => this;
 
     /// <summary>
-    /// Runs queued work until none has come for the quiet time, or the limit has passed.
+    /// Runs queued work until none has come for the quiet time while no web request is open, or the limit has
+    /// passed.
     /// </summary>
     public void RunUntilIdle(int quietMilliseconds = 400, int limitMilliseconds = 60000)
+        => Run(quietMilliseconds, limitMilliseconds, null);
+
+    /// <summary>
+    /// Runs queued work until the app has reached the state, or the limit has passed.
+    /// </summary>
+    public void RunUntil(Func<bool> reached, int limitMilliseconds = 60000) => Run(100, limitMilliseconds, reached);
+
+    void Run(int quietMilliseconds, int limitMilliseconds, Func<bool>? reached)
     {
         Thread = Thread.CurrentThread;
         SetSynchronizationContext(this);
         var limit = DateTime.UtcNow.AddMilliseconds(limitMilliseconds);
-        while (DateTime.UtcNow < limit)
+        while (DateTime.UtcNow < limit && reached?.Invoke() != true)
         {
             if (_queue.TryTake(out var action, quietMilliseconds))
             {
@@ -44,7 +70,7 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
                     Console.Error.WriteLine($"[feil i appen] {e}");
                 }
             }
-            else if (ThreadPool.PendingWorkItemCount == 0)
+            else if (reached == null && ThreadPool.PendingWorkItemCount == 0 && Volatile.Read(ref _openRequests) == 0)
             {
                 return;
             }

@@ -71,11 +71,12 @@ public sealed class Phone
     }
 
     /// <summary>
-    /// Answers the question that the sign-in browser asked.
+    /// Answers the question that the sign-in browser asks.
     /// </summary>
     public void Answer(string line)
     {
-        var question = _question!;
+        Ui.RunUntil(() => IsAsking);
+        var question = _question ?? throw new InvalidOperationException("ID-porten asked nothing");
         _question = null;
         question.SetResult(line);
         Ui.RunUntilIdle();

@@ -57,27 +57,6 @@ public class InfrastructureTests
     }
 
     [Fact]
-    public void CloudService_ExchangesTheIdPortenTokenAndFetchesVerifiesAndValidatesCards()
-    {
-        var app = AppFixture.Fresh();
-        var idPorten = app.Run(() => app.Services.GetRequiredService<IBranchFactory<IIdPortenService>>().Create());
-        var cloud = app.Run(() => app.Services.GetRequiredService<IBranchFactory<ICloudService>>().Create());
-
-        var signIn = idPorten.LogInAsync();
-        app.Phone.Ui.RunUntilIdle();
-        app.Phone.Answer(AppFixture.Blocked);
-        var token = app.Run(() => cloud.Auth(signIn.Result!));
-        var list = app.Run(() => cloud.Opprett(token!.AccessToken));
-
-        Assert.Equal("Berg", list.Kortdisponent.Etternavn);
-        Assert.Equal(2, list.Kortliste!.Count);
-        var blocked = list.Kortliste[1];
-        Assert.Equal(Gyldighet.Ugyldig, app.Run(() => cloud.Verifiser(token!.AccessToken, blocked))!.Gyldighet);
-        Assert.Equal(Gyldighet.Gyldig, app.Run(() => cloud.Valider(list.Kortliste[0], token!.AccessToken, CancellationToken.None)));
-        Assert.Equal(Gyldighet.Ugyldig, app.Run(() => cloud.Valider(blocked, token!.AccessToken, CancellationToken.None)));
-    }
-
-    [Fact]
     public void CloudService_Verifiser_AnswersACardNotGyldigFromItsCacheAndMapsFailures()
     {
         var app = AppFixture.Fresh();

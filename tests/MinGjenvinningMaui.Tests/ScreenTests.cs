@@ -63,6 +63,17 @@ public class ScreenTests
     }
 
     [Fact]
+    public void CardList_TappingACard_OpensIt()
+    {
+        var app = AppFixture.Fresh();
+        app.LogIn(AppFixture.Several);
+
+        app.Phone.Tap("Hytteveien 3");
+
+        Assert.StartsWith("=== icon:E88A Hytteveien 3", app.Screen);
+    }
+
+    [Fact]
     public void CardList_ValidatesAGyldigCardAgainAfter24Hours()
     {
         var app = AppFixture.Fresh();
