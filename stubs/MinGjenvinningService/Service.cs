@@ -117,9 +117,8 @@ public static class Service
 
         // The browser stand-in adds the person id ("pid") that a real user would sign in with. ID-porten knows
         // every person; whether the web service knows them is its own matter.
-        app.MapGet("/idporten/authorize", (string redirect_uri, string? state, string? nonce, string? pid) =>
+        app.MapGet("/idporten/authorize", (string redirect_uri, string? state, string? nonce, string pid) =>
         {
-            if (string.IsNullOrWhiteSpace(pid)) return Results.Redirect($"{redirect_uri}?error=access_denied&state={Uri.EscapeDataString(state ?? "")}");
             var code = Guid.NewGuid().ToString("N");
             codes[code] = (pid, nonce);
             return Results.Redirect($"{redirect_uri}?code={code}&state={Uri.EscapeDataString(state ?? "")}");

@@ -20,7 +20,13 @@ public class ScreenTests
     {
         var app = AppFixture.Fresh();
 
-        app.LogIn(personnummer);
+        app.Phone.Tap("Logg inn med ID-porten");
+        app.Phone.Tap("Godta");
+        app.Phone.Ui.RunUntil(() => app.Phone.IsAsking);
+        // Closing the guide shows the page again; it stays busy while ID-porten asks.
+        Assert.Contains("(laster …)", app.Screen);
+        Assert.DoesNotContain("[Logg inn med ID-porten]", app.Screen);
+        app.Phone.Answer(personnummer);
 
         Assert.StartsWith(page, app.Screen);
     }

@@ -1,6 +1,7 @@
 #if ANDROID
 using Android.Graphics.Drawables;
 using Microsoft.Maui.Controls.Handlers.Compatibility;
+using Microsoft.Maui.Platform;
 #else
 using Microsoft.Maui.Handlers;
 #endif

@@ -1,4 +1,7 @@
 using Microsoft.Maui.Handlers;
+#if ANDROID
+using Microsoft.Maui.Platform;
+#endif
 
 namespace MinGjenvinningMaui.Handlers;
 

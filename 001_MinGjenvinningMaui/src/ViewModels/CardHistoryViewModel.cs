@@ -85,7 +85,6 @@ public class CardHistoryViewModel : ViewModelBase
     {
         try
         {
-            IsBusy = true;
             if (string.IsNullOrEmpty(_kortnummer))
             {
                 return;
@@ -101,15 +100,11 @@ public class CardHistoryViewModel : ViewModelBase
         {
             _logService.Error(e);
         }
-        finally
-        {
-            IsBusy = false;
-        }
     }
 
     /// <summary>
-    /// The card page's rules: only the first quota counts, a quota of zero is no quota, a used-up
-    /// quota gets its message, and visits are listed newest first.
+    /// Only the first quota counts, a quota of zero is not shown, a used-up quota gets its message,
+    /// and every visit of that quota is listed newest first.
     /// </summary>
     private void LoadQuotaAndHistory(Kort kort)
     {

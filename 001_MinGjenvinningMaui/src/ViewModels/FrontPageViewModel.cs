@@ -66,6 +66,11 @@ public class FrontPageViewModel : ViewModelBase
     /// </summary>
     private async Task OnAppearing()
     {
+        if (IsBusy)
+        {
+            return;
+        }
+
         AppVersion = "Versjon: " + VersionTracking.CurrentVersion;
         IsBusy = true;
         try

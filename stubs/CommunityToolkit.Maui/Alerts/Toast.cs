@@ -12,11 +12,9 @@ public class Toast
     public static event Action<Toast>? Shown;
 
     public string Text { get; private init; } = string.Empty;
-    public ToastDuration Duration { get; private init; }
-    public double TextSize { get; private init; }
 
     public static Toast Make(string message, ToastDuration duration = ToastDuration.Short, double textSize = 14)
-        => new() { Text = message, Duration = duration, TextSize = textSize };
+        => new() { Text = message };
 
     public Task Show(CancellationToken token = default)
     {
