@@ -17,7 +17,7 @@ public class ApplicationTests
         var mediator = app.Services.GetRequiredService<IMediator>();
 
         var sent = mediator.Send(new LogInCommand(true));
-        app.Phone.Ui.RunUntilIdle();
+        app.Phone.Ui.RunUntil(() => app.Phone.IsAsking);
         Assert.Empty(app.Phone.Window.Navigation.ModalStack);
         app.Phone.Answer(AppFixture.One);
 
