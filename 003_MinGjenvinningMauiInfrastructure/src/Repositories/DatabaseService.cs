@@ -69,9 +69,13 @@ namespace MinGjenvinningMaui.Infrastructure.Repositories
 
         public async Task<IList<Kort>> GetKortlisteAsync()
         {
-            // The whole card list lives as a single JSON row; with no row yet, dbKortliste is null
-            // and the next line throws.
+            // The whole card list lives as a single JSON row; with no row yet, as on a fresh
+            // install, the list is empty.
             var dbKortliste = await _database.Table<DbKortRepository>().FirstOrDefaultAsync();
+            if (dbKortliste == null)
+            {
+                return new List<Kort>();
+            }
             // Every card operation rewrites the full list, so concurrent updates can overwrite
             // each other.
             return JsonConvert.DeserializeObject<List<Kort>>(dbKortliste.JsonKortliste);

@@ -16,6 +16,9 @@ internal class RequestProvider : IRequestProvider
     public RequestProvider(HttpClient httpClient)
     {
         _httpClient = httpClient;
+        // Set once per client: every call accepts JSON, and a value added per call would pile up
+        // in the shared default headers.
+        _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
         // Responses are read with camelCase names, UTC dates, string enums and null members
         // skipped; request bodies are serialized without these settings.
@@ -90,9 +93,6 @@ internal class RequestProvider : IRequestProvider
 
     private HttpClient PrepareHttpClient(string token = "")
     {
-        // Adds the Accept value again on each call, so the default headers grow with every
-        // request.
-        _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
         if (!string.IsNullOrEmpty(token))
         {
             // An empty token leaves whatever Authorization header an earlier call set.
@@ -114,8 +114,9 @@ internal class RequestProvider : IRequestProvider
             return;
         }
 
-        // The named header gets a new Guid as its value; adding it again on the shared client
-        // appends another value.
+        // The named header gets a new Guid as its value, replacing the one an earlier call left on
+        // the shared client.
+        httpClient.DefaultRequestHeaders.Remove(parameter);
         httpClient.DefaultRequestHeaders.Add(parameter, Guid.NewGuid().ToString());
     }
 
