@@ -3,6 +3,7 @@ using MinGjenvinningMaui.Domain;
 using MinGjenvinningMaui.Domain.Interfaces;
 using MinGjenvinningMaui.Domain.Models;
 using MinGjenvinningMaui.Infrastructure;
+using MinGjenvinningMaui.Infrastructure.Common.Services;
 using MinGjenvinningMaui.Infrastructure.Integrations.Utils;
 
 namespace MinGjenvinningMaui.Tests;
@@ -17,6 +18,8 @@ public class InfrastructureTests
     {
         var app = AppFixture.Fresh();
         var db = app.Database;
+        // As on a fresh install: no card list stored yet.
+        Assert.Null(app.Run(() => db.GetKortAsync("1")));
 
         app.Run(async () =>
         {
@@ -61,7 +64,10 @@ public class InfrastructureTests
     {
         var app = AppFixture.Fresh();
         var token = app.SignedIn(AppFixture.Several);
-        var cloud = app.Run(() => app.Services.GetRequiredService<IBranchFactory<ICloudService>>().Create());
+        var clients = new List<HttpClient>();
+        var services = new ServiceCollection().AddInfrastructureServices("1.0.0.0")
+            .ConfigureHttpClientDefaults(b => b.ConfigureHttpClient(clients.Add)).BuildServiceProvider();
+        var cloud = app.Run(() => services.GetRequiredService<IBranchFactory<ICloudService>>().Create());
         var pending = new Kort { Kortnummer = "4711-0001-2222-33333", Gyldighet = Gyldighet.Pending };
 
         var verified = app.Run(() => cloud.Verifiser(token.AccessToken, pending));
@@ -71,5 +77,22 @@ public class InfrastructureTests
         var gyldig = new Kort { Kortnummer = pending.Kortnummer, Gyldighet = Gyldighet.Gyldig };
         Assert.Throws<UnauthorizedAccessException>(() => app.Run(() => cloud.Verifiser("expired", gyldig)));
         Assert.Throws<RequestProviderException>(() => app.Run(() => cloud.Verifiser(token.AccessToken, new Kort { Kortnummer = "finnes-ikke" })));
+        // However many calls a client made, it asks for JSON once.
+        Assert.NotEmpty(clients);
+        Assert.All(clients, c => Assert.Single(c.DefaultRequestHeaders.Accept));
+    }
+
+    [Fact]
+    public void PreferencesWrapper_AStoredNullReadsBackAsNull()
+    {
+        AppFixture.Fresh();
+        var preferences = new PreferencesWrapper();
+
+        preferences.Set<List<string>>("tom", null);
+
+        Assert.True(preferences.TryGet<List<string>>("tom", out var value));
+        Assert.Null(value);
+        Assert.Null(preferences.GetOrDefault<List<string>>("tom"));
+        Assert.Null(preferences.Get<List<string>>("tom", ["standard"]));
     }
 }

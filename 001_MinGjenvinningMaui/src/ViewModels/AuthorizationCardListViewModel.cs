@@ -219,6 +219,7 @@ public class AuthorizationCardListViewModel : ViewModelBase
             {
                 logService.Error(e);
                 await mediator.Send(new LogOutCommand());
+                return;
             }
             
             var hasCards = authorizationCards?.Any();

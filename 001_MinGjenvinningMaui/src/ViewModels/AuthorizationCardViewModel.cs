@@ -275,7 +275,7 @@ namespace MinGjenvinningMaui.ViewModels
                 StatusMessage = "Laster inn kontoen din. Vennligst vent...";
 
                 // Full brightness and a screen that stays on help scanners read the QR code.
-                // OnDisappearing restores only the brightness.
+                // OnDisappearing restores both.
                 _brightnessService.SetBrightness(1.0f);
                 DeviceDisplay.KeepScreenOn = true;
 
@@ -343,6 +343,7 @@ namespace MinGjenvinningMaui.ViewModels
         private void OnDisappearing()
         {
             _brightnessService.SetDefaultBrightness();
+            DeviceDisplay.KeepScreenOn = false;
         }
 
         private void CheckValidityAndShowMessage(Kort kort)
@@ -506,7 +507,7 @@ namespace MinGjenvinningMaui.ViewModels
                     }
 
                     kort = nyttKort;
-                    Kortprofilnavn = kort.Kortprofilnavn;
+                    MainThread.BeginInvokeOnMainThread(() => { Kortprofilnavn = kort.Kortprofilnavn; });
 
                     MainThread.BeginInvokeOnMainThread(() => { VerificationColor = "#FAF2F7"; });
                     MainThread.BeginInvokeOnMainThread(() => { VerificationBorderColor = "#992572"; });
@@ -515,6 +516,14 @@ namespace MinGjenvinningMaui.ViewModels
 
                     // The verified card is saved so the next appearance starts from its validity
                     // and quota.
+                    await _databaseService.UpdateKortAsync(kort);
+                }
+                else if (nyttKort.Gyldighet == Gyldighet.Ugyldig)
+                {
+                    // A card still Ugyldig after the retries shows the invalid message and is saved
+                    // as such, so the next appearance starts from it.
+                    kort.Gyldighet = nyttKort.Gyldighet;
+                    MainThread.BeginInvokeOnMainThread(() => { ErrorMessageIsVisible = true; });
                     await _databaseService.UpdateKortAsync(kort);
                 }
             }
@@ -539,7 +548,7 @@ namespace MinGjenvinningMaui.ViewModels
             {
                 // The status banner is hidden after every outcome, including errors and a final
                 // Ugyldig, so the "Henter kontoen din" text does not stay up.
-                IsStatusVisible = false;
+                MainThread.BeginInvokeOnMainThread(() => { IsStatusVisible = false; });
             }
         }
 
@@ -559,7 +568,14 @@ namespace MinGjenvinningMaui.ViewModels
                 gdpr = _appSettings.MinGjenvinningUrl + "/privacy";
             }
 
-            await Launcher.OpenAsync(gdpr);
+            try
+            {
+                await Launcher.OpenAsync(gdpr);
+            }
+            catch (Exception e)
+            {
+                _logService.Error(e);
+            }
         }
 
         private async Task ShowMenu()
@@ -572,7 +588,7 @@ namespace MinGjenvinningMaui.ViewModels
 
             if (result == personvern)
             {
-                GoToPrivacy();
+                await GoToPrivacy();
             }
             else if (result == loggut)
             {

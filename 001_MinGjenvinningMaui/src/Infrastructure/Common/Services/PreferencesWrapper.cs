@@ -21,7 +21,7 @@ public class PreferencesWrapper : IPreferencesWrapper
                 return typedCachedValue;
             }
             
-            return System.Text.Json.JsonSerializer.Deserialize<T>(((string?)cachedValue)!);
+            return cachedValue is null ? null : System.Text.Json.JsonSerializer.Deserialize<T>(((string?)cachedValue)!);
         }
 
         // Check preferences store
@@ -60,8 +60,9 @@ public class PreferencesWrapper : IPreferencesWrapper
                 return deserialized!;
             }
             
-            // Reached only when the key is cached as null, for example after Set with null.
-            throw new InvalidOperationException("WTH? WHY?");
+            // Reached only when the key is cached as null, for example after Set with null; it reads
+            // back as null, as the same stored JSON null does from the preferences store.
+            return null!;
         }
 
         // Check preferences store
@@ -124,7 +125,7 @@ public class PreferencesWrapper : IPreferencesWrapper
                 return true;
             }
 
-            value = System.Text.Json.JsonSerializer.Deserialize<T>((string?)cachedValue!);
+            value = cachedValue is null ? null : System.Text.Json.JsonSerializer.Deserialize<T>((string?)cachedValue!);
             return true;
         }
 
