@@ -7,7 +7,7 @@ namespace MinGjenvinningMaui.Application.UseCases.Commands
 {
     public partial record OpprettCommand : IRequest;
 
-    internal class LogInAndOpprettCommandHandler(IToastService _toastService,
+    internal class OpprettCommandHandler(IToastService _toastService,
             IBranchFactory<ICloudService> _cloudBranchFactory, IDatabaseService _databaseService,
             INavigationService _navigationService, ILogService _logService) : IRequestHandler<OpprettCommand>
     {
@@ -37,7 +37,7 @@ namespace MinGjenvinningMaui.Application.UseCases.Commands
                 }
                 else if (kortdisponentKortliste.Kortliste.Count == 1)
                 {
-                    await _navigationService.NavigateToAuthorizationCard((kortdisponentKortliste.Kortliste).First().Kortnummer);
+                    await _navigationService.NavigateToAuthorizationCard(kortdisponentKortliste.Kortliste.First().Kortnummer);
                 }
                 else
                 {
