@@ -16,15 +16,15 @@ namespace MinGjenvinningMaui.Infrastructure
             services.AddTransient<TImpl1>();
             // The factory delegate captures the resolving provider, so implementations resolve
             // lazily and only the chosen branch is ever constructed.
-            services.AddSingleton<Func<TImpl1>>(x => { IServiceProvider provider = x; return () => provider.GetRequiredService<TImpl1>(); });
+            services.AddSingleton<Func<TImpl1>>(provider => () => provider.GetRequiredService<TImpl1>());
 
             services.AddTransient<TImpl2>();
-            services.AddSingleton<Func<TImpl2>>(x => { IServiceProvider provider = x; return () => provider.GetRequiredService<TImpl2>(); });
+            services.AddSingleton<Func<TImpl2>>(provider => () => provider.GetRequiredService<TImpl2>());
 
             // Transient so each consumer gets a factory with its own IFeatureManagerSnapshot;
             // featureName and appVersion are fixed at registration time.
-            services.AddTransient<IBranchFactory<TInterface>>(x => { IServiceProvider provider = x;
-                return new BranchFactory<TInterface, TImpl1, TImpl2>(provider.GetRequiredService<IFeatureManagerSnapshot>(), provider.GetRequiredService<Func<TImpl1>>(), provider.GetRequiredService<Func<TImpl2>>(), featureName, appVersion); });
+            services.AddTransient<IBranchFactory<TInterface>>(provider =>
+                new BranchFactory<TInterface, TImpl1, TImpl2>(provider.GetRequiredService<IFeatureManagerSnapshot>(), provider.GetRequiredService<Func<TImpl1>>(), provider.GetRequiredService<Func<TImpl2>>(), featureName, appVersion));
 
             return services;
         }
@@ -36,13 +36,13 @@ namespace MinGjenvinningMaui.Infrastructure
         public static IServiceCollection AddSingletonBranchByAbstraction<TInterface, TImpl1, TImpl2>(this IServiceCollection services, string featureName, string appVersion) where TImpl1 : class, TInterface where TImpl2 : class, TInterface
         {
             services.AddSingleton<TImpl1>();
-            services.AddSingleton<Func<TImpl1>>(x => { IServiceProvider provider = x; return () => provider.GetRequiredService<TImpl1>(); });
+            services.AddSingleton<Func<TImpl1>>(provider => () => provider.GetRequiredService<TImpl1>());
 
             services.AddSingleton<TImpl2>();
-            services.AddSingleton<Func<TImpl2>>(x => { IServiceProvider provider = x; return () => provider.GetRequiredService<TImpl2>(); });
+            services.AddSingleton<Func<TImpl2>>(provider => () => provider.GetRequiredService<TImpl2>());
 
-            services.AddTransient<IBranchFactory<TInterface>>(x => { IServiceProvider provider = x;
-                return new BranchFactory<TInterface, TImpl1, TImpl2>(provider.GetRequiredService<IFeatureManagerSnapshot>(), provider.GetRequiredService<Func<TImpl1>>(), provider.GetRequiredService<Func<TImpl2>>(), featureName, appVersion); });
+            services.AddTransient<IBranchFactory<TInterface>>(provider =>
+                new BranchFactory<TInterface, TImpl1, TImpl2>(provider.GetRequiredService<IFeatureManagerSnapshot>(), provider.GetRequiredService<Func<TImpl1>>(), provider.GetRequiredService<Func<TImpl2>>(), featureName, appVersion));
 
             return services;
         }

@@ -9,9 +9,9 @@ namespace MinGjenvinningMaui.Infrastructure.Integrations.IdPorten;
 /// </summary>
 internal class IdPortenService : IIdPortenService
 {
-    IdentityModel.OidcClient.OidcClient oidcClient;
+    OidcClient oidcClient;
 
-    public IdPortenService(IdentityModel.OidcClient.OidcClient client) 
+    public IdPortenService(OidcClient client) 
     {
         oidcClient = client;
     }
