@@ -24,7 +24,7 @@ public static class MauiProgram
 #if ANDROID
                 // Initialize Firebase on Android
                 events.AddAndroid(android => android.OnCreate(
-                    (activity, bunde) => Firebase.FirebaseApp.InitializeApp(activity)));
+                    (activity, bundle) => Firebase.FirebaseApp.InitializeApp(activity)));
 #endif
             })
             .RegisterServices()

@@ -102,18 +102,18 @@ public class AuthorizationCardListViewModel : ViewModelBase
     /// <summary>
     /// Metode som validerer alle kortene til brukeren
     /// </summary>
-    /// <param name="kort"></param>
+    /// <param name="kortliste"></param>
     /// <returns>Om alle kortene til brukeren er gyldige eller ikke</returns>
-    private async Task<bool> ValidateAllCards(IList<Kort> kort)
+    private async Task<bool> ValidateAllCards(IList<Kort> kortliste)
     {
         try
         {
             var cancellationTokenSource = new CancellationTokenSource();
             var validateTask = Task.Run(async () =>
             {
-                foreach (var Kort in kort)
+                foreach (var kort in kortliste)
                 {
-                    if (!await ValidateCard(Kort, cancellationTokenSource.Token))
+                    if (!await ValidateCard(kort, cancellationTokenSource.Token))
                     {
                         return false;
                     }

@@ -291,7 +291,7 @@ namespace MinGjenvinningMaui.ViewModels
                     // in.
                     if (token == null)
                     {
-                        string errorMessage = $"Logg inn med ID-porten.";
+                        string errorMessage = "Logg inn med ID-porten.";
                         await _navigationService.NavigateToFrontPage(errorMessage);
                         return;
                     }
@@ -448,7 +448,7 @@ namespace MinGjenvinningMaui.ViewModels
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 // This is a fraction of the quota, for example 3 of 12 deliveries gives 0.25.
-                ProgressWidth = (double)AntallLeveringer / (double)TotalKvoteLeveringer;
+                ProgressWidth = (double)AntallLeveringer / TotalKvoteLeveringer;
                 HasHistory = true;
 
                 if (leveringer == null)

@@ -2,7 +2,7 @@ using Microsoft.Maui.Controls;
 
 namespace MinGjenvinningMaui.Views;
 
-public partial class QuotaView : global::Microsoft.Maui.Controls.ContentView
+public partial class QuotaView : ContentView
 {
     public int QuotaUsed
     {
@@ -41,15 +41,15 @@ public partial class QuotaView : global::Microsoft.Maui.Controls.ContentView
     /// With OneWay, values flow only from the binding source into this view; changes here are never
     /// written back.
     /// </summary>
-    public static readonly global::Microsoft.Maui.Controls.BindableProperty QuotaUsedProperty = global::Microsoft.Maui.Controls.BindableProperty.Create("QuotaUsed", typeof(int), typeof(global::MinGjenvinningMaui.Views.QuotaView), null, global::Microsoft.Maui.Controls.BindingMode.OneWay);
+    public static readonly BindableProperty QuotaUsedProperty = BindableProperty.Create("QuotaUsed", typeof(int), typeof(QuotaView), null, BindingMode.OneWay);
 
-    public static readonly global::Microsoft.Maui.Controls.BindableProperty QuotaAvailableProperty = global::Microsoft.Maui.Controls.BindableProperty.Create("QuotaAvailable", typeof(int), typeof(global::MinGjenvinningMaui.Views.QuotaView), null, global::Microsoft.Maui.Controls.BindingMode.OneWay);
+    public static readonly BindableProperty QuotaAvailableProperty = BindableProperty.Create("QuotaAvailable", typeof(int), typeof(QuotaView), null, BindingMode.OneWay);
 
-    public static readonly global::Microsoft.Maui.Controls.BindableProperty QuotaProgressProperty = global::Microsoft.Maui.Controls.BindableProperty.Create("QuotaProgress", typeof(double), typeof(global::MinGjenvinningMaui.Views.QuotaView), null, global::Microsoft.Maui.Controls.BindingMode.OneWay);
+    public static readonly BindableProperty QuotaProgressProperty = BindableProperty.Create("QuotaProgress", typeof(double), typeof(QuotaView), null, BindingMode.OneWay);
 
     /// <summary>
     /// The empty default keeps the notice box hidden, because the converter treats empty or
     /// whitespace text as false.
     /// </summary>
-    public static readonly global::Microsoft.Maui.Controls.BindableProperty QuotaMessageProperty = global::Microsoft.Maui.Controls.BindableProperty.Create("QuotaMessage", typeof(string), typeof(global::MinGjenvinningMaui.Views.QuotaView), "", global::Microsoft.Maui.Controls.BindingMode.OneWay);
+    public static readonly BindableProperty QuotaMessageProperty = BindableProperty.Create("QuotaMessage", typeof(string), typeof(QuotaView), "", BindingMode.OneWay);
 }

@@ -1,6 +1,6 @@
 namespace MinGjenvinningMaui.Views;
 
-public partial class AuthorizationCardPage : global::Microsoft.Maui.Controls.ContentPage
+public partial class AuthorizationCardPage : ContentPage
 {
 	public AuthorizationCardPage()
 	{
